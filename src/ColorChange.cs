@@ -78,5 +78,6 @@ public class ColorChange : MonoBehaviour {
 		}
 		Color tempColor=new Color(Now.r,Now.g,Now.b,1.0f);
 		gameObject.GetComponent<UITexture>().color=tempColor;
+		Nowcolor=tempColor;
 	}
 }

@@ -357,7 +357,7 @@ public class GameLogic : MonoBehaviour {
 		}else if(FoodNum > 0 && FoodNum > 300 && FoodNum < 400){
 			PlayerHappy(true);
 			FoodNum = 0;
-		}else if(FoodNum < 200){
+		}else if(FoodNum < 200 && !Crash){
 			PlayerHappy(true);
 		}
 	}
