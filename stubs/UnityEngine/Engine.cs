@@ -9,8 +9,7 @@ namespace UnityEngine {
 		internal class Routine {
 			public MonoBehaviour owner;
 			public IEnumerator it;
-			public int frame;
-			public float due;
+			public int due;
 		}
 
 		internal static List<GameObject> objects = new List<GameObject> ();
@@ -34,7 +33,7 @@ namespace UnityEngine {
 			Each ("Start");
 			Each ("Update");
 			foreach (Routine r in routines.ToArray ()) {
-				if (frame > r.frame && Time.time >= r.due && !destroyed.Contains (r.owner.gameObject)) {
+				if (frame >= r.due && !destroyed.Contains (r.owner.gameObject)) {
 					routines.Remove (r);
 					Resume (r);
 				}
@@ -100,8 +99,7 @@ namespace UnityEngine {
 				return;
 			}
 			WaitForSeconds wait = r.it.Current as WaitForSeconds;
-			r.frame = frame;
-			r.due = Time.time + (wait == null ? 0 : wait.seconds);
+			r.due = frame + Math.Max (1, (int)Math.Ceiling (wait == null ? 0 : wait.seconds / Time.deltaTime - 0.001));
 			routines.Add (r);
 		}
 
