@@ -312,9 +312,10 @@ public class JobTests {
 		audio.pauseMusic (1);
 		audio.destroySound (4);
 		Assert.Equal (new[] { "bgm" }, Engine.objects.Select (g => g.GetComponent<AudioSource> ()).Where (a => a != null && a.isPlaying).Select (a => a.clip.name));
+		audio.sounds [1].volume = 0.8f;
 		audio.setSoundVolume (0.5f);
 		audio.setMusicVolume (0.2f);
-		Assert.Equal (0.5f, GameObject.Find ("Music/Sound/eat").GetComponent<AudioSource> ().volume);
+		Assert.Equal (0.4f, GameObject.Find ("Music/Sound/eat").GetComponent<AudioSource> ().volume);
 		Assert.Equal (0.2f, GameObject.Find ("Music/Music/bgm").GetComponent<AudioSource> ().volume);
 		audio.pauseMusic (0);
 		Assert.False (Playing ("Music/bgm"));
