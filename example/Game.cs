@@ -10,6 +10,10 @@ public static class Game {
 	static Texture Yuan = new Texture { name = "yuan" };
 
 	static void Main (string[] args) {
+		if ((args.Length > 0 && !Players.Contains (args [0])) || (args.Length > 1 && args [1] != "0" && args [1] != "1")) {
+			Console.WriteLine ("usage: dotnet run --project example -- [" + string.Join ("|", Players) + "] [0|1]");
+			return;
+		}
 		//as the menu scene saved them
 		PlayerPrefs.SetString ("PlayerName", args.Length > 0 ? args [0] : "PlayerXH");
 		PlayerPrefs.SetInt ("Music", args.Length > 1 ? int.Parse (args [1]) : 1);
@@ -163,7 +167,7 @@ public static class Game {
 		camera.AddComponent<FPS> ();
 		GameObject background = Make ("BackGround", null);
 		background.AddComponent<UITexture> ();
-		background.AddComponent<ColorChange> ().backColor = Enumerable.Range (0, 8).Select (i => new Color (i / 7f, 1 - i / 7f, i % 2 * 0.5f)).ToArray ();
+		background.AddComponent<ColorChange> ().backColor = Enumerable.Range (0, 8).Select (i => new Color (0.1f + i / 10f, 0.9f - i / 10f, 0.25f + i % 2 * 0.5f)).ToArray ();
 
 		GameObject root = Make ("GameRoot", null);
 		GameObject players = Make ("Player", root);
