@@ -33,9 +33,11 @@ namespace UnityEngine {
 			Each ("Start");
 			Each ("Update");
 			foreach (Routine r in routines.ToArray ()) {
-				if (frame >= r.due && !destroyed.Contains (r.owner.gameObject)) {
+				if (frame >= r.due) {
 					routines.Remove (r);
-					Resume (r);
+					if (objects.Contains (r.owner.gameObject)) {
+						Resume (r);
+					}
 				}
 			}
 			Triggers ();
