@@ -101,8 +101,10 @@ public static class Game {
 	}
 
 	static GameObject Spine (string name, GameObject parent) {
-		Add<Renderer> (name, parent).gameObject.AddComponent<SkeletonAnimation> ();
-		return parent.transform.Find (name).gameObject;
+		GameObject g = Make (name, parent);
+		g.AddComponent<Renderer> ();
+		g.AddComponent<SkeletonAnimation> ();
+		return g;
 	}
 
 	static GameObject Box (string name, GameObject parent, string tag, float x, float y, float width, float height) {
