@@ -5,7 +5,9 @@ public class CheckPlayer : MonoBehaviour {
 	private float distance;
 	// Use this for initialization
 	void Start () {
-		Target=GameObject.Find("GameRoot/Player/" + PlayData.PlayerName).transform;
+		GameObject player=GameObject.Find("GameRoot/Player/" + PlayData.PlayerName);
+		if(player!=null)
+			Target=player.transform;
 		distance=0;
 	}
 	

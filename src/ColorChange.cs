@@ -42,6 +42,7 @@ public class ColorChange : MonoBehaviour {
 			Num=A;
 			tempColor=backColor[Num];
 			randNow=false;
+			R=G=B=false;
 		}
 		
 		if(change&&!randNow)

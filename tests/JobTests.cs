@@ -64,8 +64,14 @@ public class JobTests {
 		Start ("PlayerMD");
 		Assert.Equal (new[] { "PlayerMD" }, Game.Players.Where (p => Shown ("GameRoot/Player/" + p)));
 		Assert.Equal ("tip", Animation ("GameRoot/ShowTip"));
+		TextWriter output = System.Console.Out;
+		StringWriter console = new StringWriter ();
+		System.Console.SetOut (console);
 		Start (null);
 		Assert.Equal ("PlayerXH", Game.Player ().name);
+		Run (5);
+		System.Console.SetOut (output);
+		Assert.DoesNotContain ("Exception", console.ToString ());
 	}
 
 	[Fact]
@@ -243,6 +249,15 @@ public class JobTests {
 		Assert.Equal (3, seen.Distinct ().Count ());
 		Assert.DoesNotContain (first, seen);
 		Assert.Equal (0.04f, System.Math.Abs (seen [2].g - seen [0].g), 3);
+		//a change that ends, then the next one moves step by step too
+		Start ();
+		ColorChange change = GameObject.Find ("BackGround").GetComponent<ColorChange> ();
+		Color start = GameObject.Find ("BackGround").GetComponent<UITexture> ().color;
+		change.backColor = Enumerable.Repeat (new Color (start.r, start.g + 0.02f, start.b), 8).ToArray ();
+		Do ("free 401");
+		change.backColor = Enumerable.Repeat (new Color (start.r, 0, start.b), 8).ToArray ();
+		Do ("free 404");
+		Assert.Equal (start.g + 0.02f - 0.1f, GameObject.Find ("BackGround").GetComponent<UITexture> ().color.g, 3);
 	}
 
 	[Fact]
