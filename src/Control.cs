@@ -78,7 +78,7 @@ public class Control : MonoBehaviour
 			Player.GetChild (0).gameObject.SetActive (true);
 		}
 	}
-	void ShoeScore ()
+	void ShowScore ()
 	{
 		//需要提交排行榜用到的分数
 		ScoreText.gameObject.SetActive (true);
@@ -106,7 +106,7 @@ public class Control : MonoBehaviour
 		
 		//try again的UI界面
 		if (GameLogic.FinishTip && !Tip.active) {
-			ShoeScore ();				
+			ShowScore ();				
 		} else {
 			ScoreText.gameObject.SetActive (false);
 		}
