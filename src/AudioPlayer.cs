@@ -71,7 +71,7 @@ public class AudioPlayer : MonoBehaviour
         List<int> temp = new List<int>();
         for (int i = musics.Count - 1; i >=0; --i)
         {
-            if ((musics[i].playOnAwake))
+            if (musics[i].playOnAwake)
             {
                 temp.Add(i);
             }

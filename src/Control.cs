@@ -69,7 +69,7 @@ public class Control : MonoBehaviour
 		
 		if (PlayData.PlayerName != null) {
 			for (int i = 0; i < Player.childCount; i++) {
-				if ((Player.GetChild (i).name).Equals (PlayData.PlayerName)) {
+				if (Player.GetChild (i).name.Equals (PlayData.PlayerName)) {
 					Player.GetChild (i).gameObject.SetActive (true);
 					i = Player.childCount;
 				}
@@ -82,7 +82,7 @@ public class Control : MonoBehaviour
 	{
 		//需要提交排行榜用到的分数
 		ScoreText.gameObject.SetActive (true);
-		ScoreText.text = (PlayData.Score).ToString ();
+		ScoreText.text = PlayData.Score.ToString ();
 	
 	
 	}

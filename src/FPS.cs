@@ -27,10 +27,7 @@ public class FPS : MonoBehaviour
 
         if (timeleft <= 0.0)
         {
-			float fraction = (float)(accum / frames);
-			string mem = string.Format("{0:F2}",fraction);
-
-            this.s = mem;
+            this.s = string.Format("{0:F2}", accum / frames);
             timeleft = updateInterval;
             accum = 0f;
             frames = 0;

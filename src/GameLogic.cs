@@ -64,7 +64,7 @@ public class GameLogic : MonoBehaviour {
 		transform.localPosition = new Vector3 (0, 2300, 0);
 		transform.localScale = new Vector3 (PlayerScale, PlayerScale, PlayerScale);
 
-		((GameObject)Alpha.gameObject).GetComponent<AnimatedAlpha> ().alpha = alpha;
+		Alpha.gameObject.GetComponent<AnimatedAlpha> ().alpha = alpha;
 
 		PlayerHappy (true);
 
@@ -149,7 +149,7 @@ public class GameLogic : MonoBehaviour {
 		comboTime = 0;
 		lastCombo = 0;
 		transform.localScale = new Vector3 (PlayerScale, PlayerScale, PlayerScale);
-		((GameObject)Alpha.gameObject).GetComponent<AnimatedAlpha> ().alpha = alpha;
+		Alpha.gameObject.GetComponent<AnimatedAlpha> ().alpha = alpha;
 		PlayerHappy (true);
 
 		SkeletonAnimation showReady = Ready.GetComponent<SkeletonAnimation> ();
@@ -374,7 +374,7 @@ public class GameLogic : MonoBehaviour {
 			if(alpha <= 0){
 				alpha = 0;
 			}
-			((GameObject)Alpha.gameObject).GetComponent<AnimatedAlpha> ().alpha = alpha;
+			Alpha.gameObject.GetComponent<AnimatedAlpha> ().alpha = alpha;
 		}
 		transform.localScale = new Vector3 (PlayerScale, PlayerScale, PlayerScale);
 	}
@@ -386,7 +386,7 @@ public class GameLogic : MonoBehaviour {
 			if(alpha >= 1){
 				alpha = 1;
 			}
-			((GameObject)Alpha.gameObject).GetComponent<AnimatedAlpha> ().alpha = alpha;
+			Alpha.gameObject.GetComponent<AnimatedAlpha> ().alpha = alpha;
 		}
 		transform.localScale = new Vector3 (PlayerScale, PlayerScale, PlayerScale);
 	}
