@@ -6,8 +6,8 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// one test a job of the game, through the scene the start builds, then the rules the jobs rest on
-public class JobTests {
+// one test for each thing the game does, through the scene the start builds, then the rules those rest on
+public class GameTests {
 	static void Start (string player = "PlayerXH", int music = 1) {
 		PlayerPrefs.path = Path.GetTempFileName ();
 		if (player != null) {
